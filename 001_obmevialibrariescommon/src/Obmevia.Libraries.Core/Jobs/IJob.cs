@@ -1,0 +1,9 @@
+using System;
+
+namespace Obmevia.Libraries.Common.Jobs
+{
+    public interface IJob
+    {
+        TimeSpan Run();
+    }
+}

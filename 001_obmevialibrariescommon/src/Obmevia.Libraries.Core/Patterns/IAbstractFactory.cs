@@ -1,0 +1,7 @@
+namespace Obmevia.Libraries.Common.Patterns
+{
+    public interface IAbstractFactory<out T>
+    {
+        T Create();
+    }
+}

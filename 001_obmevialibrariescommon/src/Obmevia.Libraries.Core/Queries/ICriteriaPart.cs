@@ -1,0 +1,7 @@
+namespace Obmevia.Libraries.Common.Queries
+{
+    public interface ICriteriaPart
+    {
+        string StandardText { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Obmevia.Libraries.Common.Times
+{
+    public interface ITimeSource : IDisposable
+    {
+        DateTime Now { get; }
+        event TimeChangedHandler TimeChanged;
+    }
+
+    public delegate void TimeChangedHandler(object sender, TimeChangedEventArgs e);
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Obmevia.Libraries.Serialization
+{
+    public interface ITextSerializer
+    {
+        string ToString(object o);
+        T FromString<T>(string s);
+        object FromString(string s, Type type);
+    }
+}

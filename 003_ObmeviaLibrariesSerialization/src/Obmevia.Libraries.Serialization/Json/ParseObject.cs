@@ -1,0 +1,4 @@
+namespace Obmevia.Libraries.Serialization.Json
+{
+    public delegate JsonValue ParseObject(object obj);
+}
