@@ -14,18 +14,23 @@ namespace Obmevia.Libraries.Common.Collections
 	{
 		#region 构造器和私有字段
 
-		private readonly NodeTreeCollection<T> _nodes = new NodeTreeCollection<T>();
+		private readonly NodeTreeCollection<T> _nodes;
 
 		/// <summary>
 		/// 初始化一个NodeTree类的实例.
 		/// </summary>
-		public NodeTree() { }
+		public NodeTree()
+		{
+			_nodes = new NodeTreeCollection<T>(this);
+			Index = -1;
+		}
 
 		/// <summary>
 		/// 初始化一个NodeTree类的实例,并指定节点的内容.
 		/// </summary>
 		/// <param name="value">节点的内容.</param>
 		public NodeTree(T value)
+			: this()
 		{
 			Value = value;
 		}

@@ -32,4 +32,31 @@ namespace Obmevia.Libraries.Common.Resharper
         WithMembers = Itself | Members
     }
 
+    /// <summary>Indicates that the marked symbol is used implicitly (e.g. via reflection)</summary>
+    public sealed class UsedImplicitlyAttribute : Attribute
+    {
+    }
+
+    /// <summary>Indicates that the attributes marked with it make their targets used implicitly</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class MeansImplicitUseAttribute : Attribute
+    {
+    }
+
+    /// <summary>Indicates that the value of the marked element could never be <c>null</c></summary>
+    public sealed class NotNullAttribute : Attribute
+    {
+    }
+
+    /// <summary>Indicates that a parameter is a path to a file or a folder within a web project</summary>
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public class PathReferenceAttribute : Attribute
+    {
+    }
+
+    /// <summary>Indicates that the method raises <c>INotifyPropertyChanged.PropertyChanged</c></summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
+    {
+    }
 }

@@ -16,7 +16,7 @@ namespace Obmevia.Libraries.Common.Reflection
         /// </summary>
         /// <param name="property">the property</param>
         /// <returns>A <see cref="Func&lt;T, TResult&gt;"/> instance.</returns>
-        public static Func<object, object> PropertyGetter(PropertyInfo property)
+        public static Func<object, object> PropertyGetter(this PropertyInfo property)
         {
             if (property.DeclaringType == null || !property.CanRead) return null;
 
@@ -35,7 +35,7 @@ namespace Obmevia.Libraries.Common.Reflection
         /// </summary>
         /// <param name="property">the property</param>
         /// <returns>A <see cref="Action&lt;T1, T2&gt;"/> instance.</returns>
-        public static Action<object, object> PropertySetter(PropertyInfo property)
+        public static Action<object, object> PropertySetter(this PropertyInfo property)
         {
             if (property.DeclaringType == null || !property.CanWrite) return null;
 

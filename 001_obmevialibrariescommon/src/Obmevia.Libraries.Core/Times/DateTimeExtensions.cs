@@ -12,7 +12,7 @@ namespace Obmevia.Libraries.Common.Times
             return Math.Round(duration.TotalMilliseconds, 0);
         }
 
-        public static DateTime FromUnixTicks(double ticks, DateTimeKind kind)
+        public static DateTime FromUnixTicks(this double ticks, DateTimeKind kind)
         {
             var origin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             var time = origin.AddMilliseconds(ticks);

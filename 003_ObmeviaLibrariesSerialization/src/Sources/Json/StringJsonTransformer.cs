@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using Obmevia.Libraries.Common;
+using Obmevia.Libraries.Common.Exceptions;
 using Obmevia.Libraries.Common.Text;
 
 namespace Obmevia.Libraries.Serialization.Json
