@@ -23,6 +23,8 @@ namespace Obmevia.Libraries.Common.Times
             var weekStart = GetWeekYearStartDate(date.Year);
             if (weekStart > date)
                 weekStart = GetWeekYearStartDate(date.Year - 1);
+            else if (GetWeekYearStartDate(date.Year + 1) <= date)
+                return 1;
 
             var days = (date - weekStart).Days;
             return 1 + days/7;
