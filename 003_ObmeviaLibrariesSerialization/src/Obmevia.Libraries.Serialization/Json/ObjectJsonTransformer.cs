@@ -128,8 +128,11 @@ namespace Obmevia.Libraries.Serialization.Json
 
             private JsonValue TryRegisteredParsers(Type type)
             {
-                IObjectParser parser;
-                if (_transformer.Registry.TryGetValue(type, out parser) == false)
+                // A parser registered for a base type, such as Encoding, serves its derived types too.
+                IObjectParser parser = null;
+                while (type != null && _transformer.Registry.TryGetValue(type, out parser) == false)
+                    type = type.BaseType;
+                if (parser == null)
                     return null;
                 return parser.ParseObject(_target);
             }
