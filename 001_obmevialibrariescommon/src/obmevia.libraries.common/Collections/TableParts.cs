@@ -9,13 +9,11 @@ namespace Obmevia.Libraries.Common.Collections
     /// The names of the columns of a <see cref="Table{T}"/>.
     /// </summary>
     [Serializable]
-    public class ColumnNameCollection : IEnumerable<string>
+    public class ColumnNameCollection : ReadOnlyList<string>
     {
-        private readonly List<string> _names;
-
         private ColumnNameCollection(IEnumerable<string> names)
+            : base(names)
         {
-            _names = names.ToList();
         }
 
         /// <summary>
@@ -29,21 +27,6 @@ namespace Obmevia.Libraries.Common.Collections
         public static ColumnNameCollection Create(IEnumerable<string> names)
         {
             return new ColumnNameCollection(names);
-        }
-
-        public int Count
-        {
-            get { return _names.Count; }
-        }
-
-        public IEnumerator<string> GetEnumerator()
-        {
-            return _names.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 
@@ -87,16 +70,16 @@ namespace Obmevia.Libraries.Common.Collections
     [Serializable]
     public class Row<T>
     {
-        private readonly List<Cell<T>> _cells;
+        private readonly ReadOnlyList<Cell<T>> _cells;
 
         public Row(IEnumerable<T> values, ColumnNameCollection columns, int index)
         {
-            _cells = values.Zip(columns, (value, column) => new Cell<T>(value)).ToList();
+            _cells = new ReadOnlyList<Cell<T>>(values.Zip(columns, (value, column) => new Cell<T>(value)));
         }
 
-        public IList<Cell<T>> Cells
+        public ReadOnlyList<Cell<T>> Cells
         {
-            get { return _cells.AsReadOnly(); }
+            get { return _cells; }
         }
     }
 
