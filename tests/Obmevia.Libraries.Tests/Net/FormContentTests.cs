@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Threading.Tasks;
 using Obmevia.Libraries.Net;
 using Xunit;
 
@@ -49,18 +50,18 @@ namespace Obmevia.Libraries.Tests.Net
         }
 
         [Fact]
-        public void FieldsAloneAreUrlEncoded()
+        public async Task FieldsAloneAreUrlEncoded()
         {
             var content = new HttpContentBuiler().AddField("a", "1").AddFields(new { b = "x y&z" }).GetContent();
             Assert.Equal("application/x-www-form-urlencoded", content.Headers.ContentType.MediaType);
-            Assert.Equal("a=1&b=x+y%26z", content.ReadAsStringAsync().Result);
+            Assert.Equal("a=1&b=x+y%26z", await content.ReadAsStringAsync());
 
             var empty = new HttpContentBuiler().AddFields(null).AddFiles(null).GetContent();
-            Assert.Empty(empty.ReadAsByteArrayAsync().Result);
+            Assert.Empty(await empty.ReadAsByteArrayAsync());
         }
 
         [Fact]
-        public void FilesGoMultipartBesideTheFields()
+        public async Task FilesGoMultipartBesideTheFields()
         {
             var content = new HttpContentBuiler()
                 .AddField("title", "Hello")
@@ -71,14 +72,14 @@ namespace Obmevia.Libraries.Tests.Net
             Assert.Equal("multipart/form-data", content.Headers.ContentType.MediaType);
 
             // Read back as a server would.
-            var parts = content.ReadAsMultipartAsync().Result.Contents;
+            var parts = (await content.ReadAsMultipartAsync()).Contents;
             Assert.Equal(new[] { "first", "second", "title" }, parts.Select(x => x.Headers.ContentDisposition.Name));
             Assert.Equal("a.txt", parts[0].Headers.ContentDisposition.FileName);
-            Assert.Equal("alpha", parts[0].ReadAsStringAsync().Result);
+            Assert.Equal("alpha", await parts[0].ReadAsStringAsync());
             Assert.Equal("b.bin", parts[1].Headers.ContentDisposition.FileName);
-            Assert.Equal(new byte[] { 1, 2, 3 }, parts[1].ReadAsByteArrayAsync().Result);
+            Assert.Equal(new byte[] { 1, 2, 3 }, await parts[1].ReadAsByteArrayAsync());
             Assert.Null(parts[2].Headers.ContentDisposition.FileName);
-            Assert.Equal("Hello", parts[2].ReadAsStringAsync().Result);
+            Assert.Equal("Hello", await parts[2].ReadAsStringAsync());
         }
     }
 }
