@@ -33,11 +33,13 @@ namespace Obmevia.Libraries.Common.Text
             get
             {
                 var end = Math.Min(Index, _text.Length);
-                var lineStart = end == 0 ? -1 : _text.LastIndexOf('\n', end - 1);
                 var row = 1;
+                var lineStart = -1;
                 for (var i = 0; i < end; i++)
                 {
-                    if (_text[i] == '\n') row++;
+                    if (_text[i] != '\n') continue;
+                    row++;
+                    lineStart = i;
                 }
                 return new CharLocation(row, end - lineStart);
             }
