@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Obmevia.Libraries.Common.Exceptions;
 using Obmevia.Libraries.Serialization.Json;
 using Obmevia.Libraries.Serialization.Json.Parsers;
@@ -14,6 +15,11 @@ namespace Obmevia.Libraries.Tests.Serialization
             public string Title { get; set; }
             public string Note { get; set; }
             public DateTime When { get; set; }
+        }
+
+        public class Point
+        {
+            public double X { get; set; }
         }
 
         [Fact]
@@ -36,6 +42,23 @@ namespace Obmevia.Libraries.Tests.Serialization
             json = new JsonSerializer(formatted).ToString(entry);
             Assert.Equal("{\"Title\":\"a\",\"Note\":null,\"When\":\"10.12.2026 15:30\"}", json);
             Assert.Equal(new DateTime(2026, 12, 10, 15, 30, 0), new JsonSerializer(formatted).FromString<Entry>(json).When);
+        }
+
+        [Fact]
+        public void NumbersAreWrittenAndReadWithAPointUnderACommaDecimalCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("{\"X\":0.5}", JsonSerialization.ToString(new Point { X = 0.5 }));
+                Assert.Equal(2.5, JsonSerialization.FromString<Point>("{\"X\":2.5}").X);
+                Assert.Equal("[0.5]", StringJsonTransformer.ToString(StringJsonTransformer.FromString("[0.5]")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -104,7 +104,7 @@ namespace Obmevia.Libraries.Serialization.Json
             private void GenerateString(JsonNumber n)
             {
                 AppendIndent();
-                _sb.Append(n.Value);
+                _sb.Append(n.Value.ToString(CultureInfo.InvariantCulture));
             }
 
             private void GenerateString(JsonString s)
@@ -303,7 +303,7 @@ namespace Obmevia.Libraries.Serialization.Json
                         }
                         return JsonValue.String(token);
                     case JsonTokenType.Number:
-                        return JsonValue.Number(double.Parse(token));
+                        return JsonValue.Number(double.Parse(token, CultureInfo.InvariantCulture));
                     case JsonTokenType.String:
                         return JsonValue.String(token);
                     default:
