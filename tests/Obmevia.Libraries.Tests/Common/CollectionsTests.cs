@@ -74,6 +74,14 @@ namespace Obmevia.Libraries.Tests.Common
             Assert.Equal(2, four.Depth);
             Assert.Equal("1| 2|  4| 3", string.Join("|", root.GetAllNodes()));
 
+            // Siblings after an inserted or removed node move along.
+            root.Nodes.Remove(two);
+            Assert.Equal(0, three.Index);
+            Assert.Null(three.PrevNode);
+            root.Nodes.Insert(0, two);
+            Assert.Equal(1, three.Index);
+            Assert.Same(two, three.PrevNode);
+
             root.Nodes.Remove(three);
             Assert.Null(three.Parent);
             Assert.Equal(-1, three.Index);

@@ -15,6 +15,7 @@ namespace Obmevia.Libraries.Tests.Common
             Assert.Equal("This week", ResourceLookupManager.GetTitleForEnum(DateRangeKind.ThisWeek));
             Assert.Equal("Local time", ResourceLookupManager.GetDescription(typeof(LocalTimeSource)));
             Assert.Null(ResourceLookupManager.GetTitleForEnum(DayOfWeek.Monday));
+            Assert.Null(ResourceLookupManager.GetTitleForEnum((DateRangeKind)99));
             Assert.Null(ResourceLookupManager.GetDescription(typeof(DateRange)));
         }
 

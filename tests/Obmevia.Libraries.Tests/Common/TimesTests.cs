@@ -252,6 +252,11 @@ namespace Obmevia.Libraries.Tests.Common
                 Assert.Equal("Yesterday", describer.DescribeDate(Now.AddDays(-1)));
                 Assert.Equal("Monday of next week", describer.DescribeDate(new DateTime(2026, 12, 14)));
                 Assert.Equal("03/05/2025", describer.DescribeDate(new DateTime(2025, 3, 5)));
+
+                // Describers on the local clock do not each leave a timer running.
+                var timers = Timer.ActiveCount;
+                for (var i = 0; i < 100; i++) new DateTimeDescriber().Describe(Now);
+                Assert.True(Timer.ActiveCount - timers < 50);
             }
             finally
             {

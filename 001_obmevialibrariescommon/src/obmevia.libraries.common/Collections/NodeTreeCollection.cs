@@ -96,7 +96,10 @@ namespace Obmevia.Libraries.Common.Collections
             if (_parent != null)
             {
                 item.Parent = _parent;
-                item.Index = index;
+                for (var i = index; i < _list.Count; i++)
+                {
+                    _list[i].Index = i;
+                }
             }
             else
             {
@@ -113,6 +116,10 @@ namespace Obmevia.Libraries.Common.Collections
             _list.RemoveAt(index);
             item.Parent = null;
             item.Index = -1;
+            for (var i = index; _parent != null && i < _list.Count; i++)
+            {
+                _list[i].Index = i;
+            }
         }
 
         public NodeTree<T> this[int index]

@@ -5,12 +5,14 @@ namespace Obmevia.Libraries.Common.Times
 {
     public class DateTimeDescriber
     {
+        private static readonly ITimeSource LocalClock = new LocalTimeSource();
+
         private readonly ITimeSource _clock;
         private readonly WeekCalculator _weekCalculator;
         private DateTime _now;
 
         public DateTimeDescriber()
-            : this(new LocalTimeSource(), new WeekCalculator())
+            : this(LocalClock, new WeekCalculator())
         {
         }
 

@@ -50,7 +50,7 @@ namespace Obmevia.Libraries.Common.Times
 
         private static DateTime ProduceNormializedTime(DateTime time)
         {
-            return new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second, DateTimeKind.Utc);
+            return new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second, time.Kind);
         }
 
         protected void OnTimeChanged()

@@ -10,11 +10,11 @@ namespace Obmevia.Libraries.Common
     /// </summary>
     public static class EnumExtensions
     {
-        private static Dictionary<Type, object> _cachedDefaultValues;
+        private static readonly Dictionary<Type, object> _cachedDefaultValues = new Dictionary<Type, object>();
 
         private static Dictionary<Type, object> CachedDefaultValues
         {
-            get { return _cachedDefaultValues ?? (_cachedDefaultValues = new Dictionary<Type, object>()); }
+            get { return _cachedDefaultValues; }
         }
 
         /// <summary>

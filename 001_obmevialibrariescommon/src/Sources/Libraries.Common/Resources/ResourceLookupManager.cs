@@ -100,7 +100,12 @@ namespace Obmevia.Libraries.Common.I18N
             where TEnum : struct
         {
             var type = typeof(TEnum);
-            var attributes = type.GetField(Enum.GetName(type, value)).GetCustomAttributes(typeof(TAttribute), false);
+            var name = Enum.GetName(type, value);
+            if (name == null)
+            {
+                return default(TResource);
+            }
+            var attributes = type.GetField(name).GetCustomAttributes(typeof(TAttribute), false);
             return (TResource)GetResourceValue(attributes, type.Assembly);
         }
 
@@ -128,10 +133,13 @@ namespace Obmevia.Libraries.Common.I18N
         {
             var key = new Tuple<Assembly, string>(assembly, baseName);
             ResourceManager manager;
-            if (!ResourceManagers.TryGetValue(key, out manager))
+            lock (ResourceManagers)
             {
-                manager = new ResourceManager(baseName, assembly);
-                ResourceManagers[key] = manager;
+                if (!ResourceManagers.TryGetValue(key, out manager))
+                {
+                    manager = new ResourceManager(baseName, assembly);
+                    ResourceManagers[key] = manager;
+                }
             }
             return manager;
         }
