@@ -335,7 +335,7 @@ namespace Obmevia.Libraries.Serialization.Json
         {
             private static readonly object Locker = new object();
             private static readonly MethodInfo MethodBuildObjectT;
-            private static readonly Dictionary<Type, MethodInfo> MethodBuildObjectCache;
+            private static readonly IDictionary<Type, MethodInfo> MethodBuildObjectCache;
 
             static Builder()
             {
@@ -351,7 +351,7 @@ namespace Obmevia.Libraries.Serialization.Json
                     ).MakeGenericMethod(typeof(string)), Expression.Constant(null, typeof(JsonValue)));
                 var lambda = Expression.Lambda<Func<ObjectJsonTransformer, string>>(body, x);
                 MethodBuildObjectT = Reflect<ObjectJsonTransformer>.GetMethod(lambda).GetGenericMethodDefinition();
-                MethodBuildObjectCache = new Dictionary<Type, MethodInfo>();
+                MethodBuildObjectCache = new ConcurrentDictionary<Type, MethodInfo>();
             }
 
             private readonly JsonValue _data;

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Obmevia.Libraries.Common.Reflection;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -86,7 +87,7 @@ namespace Obmevia.Libraries.Serialization.Json
         private readonly ObjectJsonTransformer _transformer;
 
         private static readonly MethodInfo MethodFromStringT;
-        private static readonly Dictionary<Type, MethodInfo> MethodFromStringCache;
+        private static readonly IDictionary<Type, MethodInfo> MethodFromStringCache;
         private static readonly object Locker;
 
         static JsonSerializer()
@@ -98,7 +99,7 @@ namespace Obmevia.Libraries.Serialization.Json
             var expr = Expression.Lambda<Func<JsonSerializer, string>>(call, x);
             MethodFromStringT = ((MethodInfo) Reflect<JsonSerializer>.GetMethod(expr)).GetGenericMethodDefinition();
 
-            MethodFromStringCache = new Dictionary<Type, MethodInfo>();
+            MethodFromStringCache = new ConcurrentDictionary<Type, MethodInfo>();
             Locker = new object();
         }
     }

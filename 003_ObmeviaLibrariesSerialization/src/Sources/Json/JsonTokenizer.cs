@@ -59,6 +59,10 @@ namespace Obmevia.Libraries.Serialization.Json
                                             break;
                                         }
                                     }
+                                    if (c != '\n')
+                                    {
+                                        return JsonTokenType.Eof;
+                                    }
                                     continue;
                                 }
                                 c = '/';

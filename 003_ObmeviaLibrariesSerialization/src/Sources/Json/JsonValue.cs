@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using Obmevia.Libraries.Common;
 using Obmevia.Libraries.Common.Text;
@@ -122,7 +123,7 @@ namespace Obmevia.Libraries.Serialization.Json
             {
                 RuntimeHelpers.EnsureSufficientExecutionStack();
                 var result = new Dictionary<string, object>();
-                _members.ForEach(x => result.Add(x.Key, x.Value.DirectValue));
+                _members.ForEach(x => result[x.Key] = x.Value.DirectValue);
                 return result;
             }
         }
@@ -255,7 +256,7 @@ namespace Obmevia.Libraries.Serialization.Json
 
         public override string ToString()
         {
-            return Value.ToString();
+            return Value.ToString("R", CultureInfo.InvariantCulture);
         }
     }
 

@@ -104,7 +104,7 @@ namespace Obmevia.Libraries.Serialization.Json
             private void GenerateString(JsonNumber n)
             {
                 AppendIndent();
-                _sb.Append(n.Value.ToString(CultureInfo.InvariantCulture));
+                _sb.Append(n.Value.ToString("R", CultureInfo.InvariantCulture));
             }
 
             private void GenerateString(JsonString s)

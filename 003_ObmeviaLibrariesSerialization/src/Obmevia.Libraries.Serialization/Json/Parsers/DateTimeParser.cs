@@ -43,7 +43,7 @@ namespace Obmevia.Libraries.Serialization.Json.Parsers
             DateTimeStyles style = _noUniversalConversion
                 ? DateTimeStyles.AssumeLocal
                 : DateTimeStyles.AssumeUniversal;
-            DateTime.TryParseExact(s, Format, null, style, out result);
+            result = DateTime.ParseExact(s, Format, null, style);
             return result;
         }
 

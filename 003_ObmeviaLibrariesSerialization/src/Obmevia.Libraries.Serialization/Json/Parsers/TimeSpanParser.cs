@@ -18,7 +18,7 @@ namespace Obmevia.Libraries.Serialization.Json.Parsers
         {
             string s = Convert.ToString(v.DirectValue);
             TimeSpan result;
-            TimeSpan.TryParseExact(s, "c", null, out result);
+            result = TimeSpan.ParseExact(s, "c", null);
             return result;
         }
 
