@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Obmevia.Libraries.Common.Collections;
 using Obmevia.Libraries.Common.Loggers;
@@ -17,6 +18,7 @@ namespace Obmevia.Libraries.Tests.Net
         private const string Cafe = "café";
         private readonly HttpListener _listener = new HttpListener();
         private readonly string _root;
+        private readonly ManualResetEventSlim _slowPageLeft = new ManualResetEventSlim();
 
         public LegacyHttpClientTests()
         {
@@ -67,6 +69,10 @@ namespace Obmevia.Libraries.Tests.Net
                         response.ContentType = "text/html";
                         body = latin1.GetBytes("<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=iso-8859-1\"></head>" + Cafe + "</html>");
                         break;
+                    case "/charset":
+                        response.ContentType = "text/html";
+                        body = latin1.GetBytes("<html><head><meta charset=\"iso-8859-1\"></head>" + Cafe + "</html>");
+                        break;
                     case "/plain":
                         response.ContentType = "text/plain";
                         body = latin1.GetBytes(Cafe);
@@ -80,6 +86,23 @@ namespace Obmevia.Libraries.Tests.Net
                         response.ContentType = "image/png";
                         body = new byte[] { 137, 80, 78, 71 };
                         break;
+                    case "/slow-missing":
+                        // A missing page whose body comes slowly: the client that leaves it closes the connection.
+                        response.StatusCode = 404;
+                        response.ContentLength64 = 500;
+                        try
+                        {
+                            for (var i = 0; i < 500; i++)
+                            {
+                                response.OutputStream.Write(new byte[1], 0, 1);
+                                await Task.Delay(20);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            _slowPageLeft.Set();
+                        }
+                        continue;
                     default:
                         response.StatusCode = 404;
                         body = new byte[0];
@@ -97,6 +120,7 @@ namespace Obmevia.Libraries.Tests.Net
             Assert.Equal(Cafe, client.Get(_root + "header"));
             Assert.Equal("text/plain; charset=iso-8859-1", client.ContentType);
             Assert.Contains("</head>" + Cafe, client.Get(_root + "meta"));
+            Assert.Contains("</head>" + Cafe, client.Get(_root + "charset"));
             Assert.Equal("caf\uFFFD", client.Get(_root + "plain"));
 
             client.DefaultEncoding = Encoding.Latin1;
@@ -130,6 +154,9 @@ namespace Obmevia.Libraries.Tests.Net
             Assert.Null(client.Get(_root + "missing"));
             Assert.Null(client.GetBytes(_root + "missing", out contentType));
             Assert.Null(contentType);
+
+            Assert.Null(client.Get(_root + "slow-missing"));
+            Assert.True(_slowPageLeft.Wait(TimeSpan.FromSeconds(5)));
         }
 
         private class ListLogger : ILogger

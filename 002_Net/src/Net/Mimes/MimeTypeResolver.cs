@@ -48,7 +48,7 @@ namespace Obmevia.Libraries.Net.Mimes
 
         private void LoadTypes(TextReader textReader)
         {
-            using (XmlReader reader = XmlReader.Create(textReader))
+            using (XmlReader reader = XmlReader.Create(textReader, new XmlReaderSettings { CloseInput = true }))
             {
                 while (reader.Read())
                 {

@@ -200,13 +200,13 @@ namespace Obmevia.Libraries.Net
             int charsetIndex = text.IndexOf("charset=", StringComparison.Ordinal);
             if (charsetIndex != -1)
             {
-                int endIndex = text.IndexOf("\"", charsetIndex, StringComparison.Ordinal);
+                int endIndex = text.IndexOf("\"", Math.Min(charsetIndex + 9, text.Length), StringComparison.Ordinal);
                 if (endIndex != -1)
                 {
                     int beginIndex = charsetIndex + 8;
                     encodingStringFromCharset = text.Substring(beginIndex, endIndex - beginIndex + 1);
                     char[] REMOVE_LAST_CHAR = { '>', '"' };
-                    encodingStringFromCharset = encodingStringFromCharset.TrimEnd(REMOVE_LAST_CHAR);
+                    encodingStringFromCharset = encodingStringFromCharset.Trim(REMOVE_LAST_CHAR);
                 }
             }
             return encodingStringFromCharset;
@@ -285,11 +285,14 @@ namespace Obmevia.Libraries.Net
                         && ((HttpWebResponse)e.Response).StatusCode == HttpStatusCode.NotFound)
                     {
                         Log("404 Not Found");
+                        e.Response.Close();
                         return null;
                     }
                     retried++;
                     if (RetryTimes >= 0 && retried > RetryTimes)
                         throw;
+                    if (e.Response != null)
+                        e.Response.Close();
                     if (SleepBeforeRetry > TimeSpan.Zero)
                     {
                         Log("Error: {0}, Sleeping for {1}", e.Status, SleepBeforeRetry);
