@@ -73,7 +73,7 @@ namespace HttpInvoker
                     }
                 }
 
-                var fileName = headers.ContentDisposition?.FileName;
+                var fileName = headers.ContentDisposition?.FileName?.Trim('"');
                 if (fileName != null)
                 {
                     var extension = Path.GetExtension(fileName);
