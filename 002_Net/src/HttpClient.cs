@@ -335,10 +335,10 @@ namespace Obmevia.Libraries.Net
                     if (_data != null)
                     {
                         StreamWriter streamWriter = new StreamWriter(ms, UTF8WithoutBOM);
-                        List<string> toList = _data.ToList();
-                        for (int i = 0; i < toList.Count; i++)
+                        List<string> keys = _data.ToList();
+                        for (int i = 0; i < keys.Count; i++)
                         {
-                            string parameter = toList[i];
+                            string parameter = keys[i];
                             string format = i == 0 ? "{0}={1}" : "&{0}={1}";
                             streamWriter.Write(format, HttpUtility.UrlEncode(parameter), HttpUtility.UrlEncode(_data[parameter]));
                         }

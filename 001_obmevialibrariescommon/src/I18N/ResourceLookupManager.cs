@@ -62,7 +62,7 @@ namespace Obmevia.Libraries.Common.I18N
         /// </summary>
         /// <param name="member">A member decorated with <see cref="DescriptionResourceAttribute"/></param>
         /// <returns>The localized description, or null if there's no description defined.</returns>
-        public static string GetGetDescription(MemberInfo member)
+        public static string GetDescription(MemberInfo member)
         {
             return GetResourceValue<DescriptionResourceAttribute, string>(member);
         }
@@ -73,7 +73,7 @@ namespace Obmevia.Libraries.Common.I18N
         /// <typeparam name="TEnum">The enum type</typeparam>
         /// <param name="value">An enum field decorated with <see cref="DescriptionResourceAttribute"/></param>
         /// <returns>The localized title, or null if there's no description defined</returns>
-        public static string GetGetDescriptionForEnum<TEnum>(TEnum value) where TEnum : struct
+        public static string GetDescriptionForEnum<TEnum>(TEnum value) where TEnum : struct
         {
             return GetResourceValueForEnum<DescriptionResourceAttribute, TEnum, string>(value);
         }

@@ -34,8 +34,8 @@ namespace Obmevia.Libraries.Serialization.Json
             }
             char c = _stream.Read();
             {
-                bool f = false;
-                while (!f)
+                bool found = false;
+                while (!found)
                 {
                     try
                     {
@@ -66,10 +66,10 @@ namespace Obmevia.Libraries.Serialization.Json
                                     continue;
                                 }
                                 c = '/';
-                                f = true;
+                                found = true;
                                 continue;
                             default:
-                                f = true;
+                                found = true;
                                 continue;
                         }
                     }

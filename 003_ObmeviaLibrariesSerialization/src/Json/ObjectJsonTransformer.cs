@@ -200,8 +200,8 @@ namespace Obmevia.Libraries.Serialization.Json
                         if (value != null || !_transformer._ignoreNulls)
                         {
                             JsonValue key = _transformer.ParseObject(kv.Key);
-                            JsonValue val2 = _transformer.ParseObject(value);
-                            array.Add(new KeyValuePair<JsonValue, JsonValue>(key, val2));
+                            JsonValue val = _transformer.ParseObject(value);
+                            array.Add(new KeyValuePair<JsonValue, JsonValue>(key, val));
                         }
                     }
 
@@ -481,28 +481,28 @@ namespace Obmevia.Libraries.Serialization.Json
 
                     foreach (JsonObject item in array.Elements)
                     {
-                        object key1 = null, val1 = null;
+                        object key = null, val = null;
                         var pair1 = item.Members.OrderBy(x => x.Key).First();
                         if (pair1.Key == "Key")
                         {
-                            key1 = BuildObjectOfType(pair1.Value, genericArguments[0]);
+                            key = BuildObjectOfType(pair1.Value, genericArguments[0]);
                         }
                         else
                         {
-                            val1 = BuildObjectOfType(pair1.Value, genericArguments[1]);
+                            val = BuildObjectOfType(pair1.Value, genericArguments[1]);
                         }
 
                         var pair2 = item.Members.OrderBy(x => x.Key).Skip(1).First();
                         if (pair2.Key == "Value")
                         {
-                            val1 = BuildObjectOfType(pair2.Value, genericArguments[1]);
+                            val = BuildObjectOfType(pair2.Value, genericArguments[1]);
                         }
                         else
                         {
-                            key1 = BuildObjectOfType(pair2.Value, genericArguments[0]);
+                            key = BuildObjectOfType(pair2.Value, genericArguments[0]);
                         }
 
-                        addMethodInfo.Invoke(target, new[] { key1, val1 });
+                        addMethodInfo.Invoke(target, new[] { key, val });
                     }
                     return target;
                 }
@@ -560,21 +560,21 @@ namespace Obmevia.Libraries.Serialization.Json
                 {
                     Type[] genericArguments = type.GetGenericArguments();
                     var constructorInfo = type.GetConstructor(genericArguments);
-                    object key1 = null, val1 = null;
+                    object key = null, val = null;
 
                     foreach (JsonPair item in obj.Members)
                     {
                         if (item.Key == "Key")
                         {
-                            key1 = BuildObjectOfType(item.Value, genericArguments[0]);
+                            key = BuildObjectOfType(item.Value, genericArguments[0]);
                         }
                         else
                         {
-                            val1 = BuildObjectOfType(item.Value, genericArguments[1]);
+                            val = BuildObjectOfType(item.Value, genericArguments[1]);
                         }
                     }
 
-                    return constructorInfo.Invoke(new[] { key1, val1 });
+                    return constructorInfo.Invoke(new[] { key, val });
                 }
                 return null;
             }

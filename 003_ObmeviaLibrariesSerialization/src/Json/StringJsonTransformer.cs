@@ -266,7 +266,7 @@ namespace Obmevia.Libraries.Serialization.Json
 
         #endregion
 
-        #region constructor
+        #region Deserialization
 
         private class Desirializer
         {
