@@ -110,9 +110,8 @@ namespace Obmevia.Libraries.Common.Collections
 		/// </summary>
 		public IEnumerable<NodeTree<T>> GetAllNodes()
 		{
-			var node = this;
-			yield return node;
-			foreach (var child in node.GetAllChildNodes())
+			yield return this;
+			foreach (var child in GetAllChildNodes())
 			{
 				yield return child;
 			}

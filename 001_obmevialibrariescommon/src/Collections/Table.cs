@@ -25,12 +25,11 @@ namespace Obmevia.Libraries.Common.Collections
         [SerializeFake]
         private static object SerializeFake(Table<T> item)
         {
-            var info = new
+            return new
                 {
                     Columns = item.Columns.ToList(),
                     Values = item.Rows.Select(row => row.Cells.Select(cell => cell.Value))
                 };
-            return info;
         }
 
         [SerializeConstructor]

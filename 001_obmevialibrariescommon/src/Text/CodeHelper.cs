@@ -17,10 +17,8 @@ namespace Obmevia.Libraries.Common.Text
 			var sb = new StringBuilder(input.Length + 2);
 			sb.Append("\"");
 
-			char c;
-			foreach (char t in input)
+			foreach (char c in input)
 			{
-				c = t;
 				switch (c)
 				{
 					case '\'': //单引号

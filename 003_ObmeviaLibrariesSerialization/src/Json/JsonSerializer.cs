@@ -54,7 +54,7 @@ namespace Obmevia.Libraries.Serialization.Json
         {
             if (s == null) throw new ArgumentNullException("s");
             JsonValue d = StringJsonTransformer.FromString(s);
-            return (T)Transformer.BuildObject<T>(d);
+            return Transformer.BuildObject<T>(d);
         }
 
         /// <summary>
@@ -77,9 +77,7 @@ namespace Obmevia.Libraries.Serialization.Json
                     }
                 }
             }
-            object result = m.Invoke(this, new object[] {s});
-
-            return result;
+            return m.Invoke(this, new object[] {s});
         }
 
         #endregion
@@ -97,7 +95,7 @@ namespace Obmevia.Libraries.Serialization.Json
                 Expression.Call(x, typeof (JsonSerializer).GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Single(m=>m.Name=="FromString"&&m.IsGenericMethodDefinition&&!m.IsStatic&&m.GetGenericArguments().Length == 1 && m.GetParameters().Length==1&&m.ReturnType==m.GetGenericArguments()[0]&&m.GetParameters().Select(p=>p.ParameterType).SequenceEqual(new[]{typeof(string)}))
                     .MakeGenericMethod(typeof(string)), Expression.Constant(null, typeof(string)));
             var expr = Expression.Lambda<Func<JsonSerializer, string>>(call, x);
-            MethodFromStringT = ((MethodInfo) Reflect<JsonSerializer>.GetMethod(expr)).GetGenericMethodDefinition();
+            MethodFromStringT = Reflect<JsonSerializer>.GetMethod(expr).GetGenericMethodDefinition();
 
             MethodFromStringCache = new ConcurrentDictionary<Type, MethodInfo>();
             Locker = new object();

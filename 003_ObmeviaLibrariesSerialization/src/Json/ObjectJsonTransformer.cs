@@ -114,16 +114,15 @@ namespace Obmevia.Libraries.Serialization.Json
             {
                 Type type = _target.GetType();
 
-                var json = TryRegisteredParsers(type) ??
-                           TryFake(type) ??
-                           TryEnum(type) ??
-                           TryArray() ??
-                           TryList() ??
-                           TryDictionary() ??
-                           TryDictionary_Generic(type) ??
-                           TryEnumerable() ??
-                           ExtractObject(type);
-                return json;
+                return TryRegisteredParsers(type) ??
+                       TryFake(type) ??
+                       TryEnum(type) ??
+                       TryArray() ??
+                       TryList() ??
+                       TryDictionary() ??
+                       TryDictionary_Generic(type) ??
+                       TryEnumerable() ??
+                       ExtractObject(type);
             }
 
             private JsonValue TryRegisteredParsers(Type type)
@@ -367,7 +366,7 @@ namespace Obmevia.Libraries.Serialization.Json
             {
                 Type type = typeof(T);
 
-                if ((_data) is JsonNull)
+                if (_data is JsonNull)
                     return default(T);
 
                 object obj = TryParsers(type) ??
@@ -395,12 +394,10 @@ namespace Obmevia.Libraries.Serialization.Json
                 var obj = _data as JsonObject;
                 if (obj != null)
                 {
-                    object target =
-                        TryObject_KeyValuePair(obj, type) ??
-                        TryObject_Dictionary_Generic(obj, type) ??
-                        TryObject_Dictionary(obj, type) ??
-                        TryObject_Object(obj, type);
-                    return target;
+                    return TryObject_KeyValuePair(obj, type) ??
+                           TryObject_Dictionary_Generic(obj, type) ??
+                           TryObject_Dictionary(obj, type) ??
+                           TryObject_Object(obj, type);
                 }
                 return null;
             }

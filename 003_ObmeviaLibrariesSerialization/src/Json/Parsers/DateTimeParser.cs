@@ -5,7 +5,7 @@ namespace Obmevia.Libraries.Serialization.Json.Parsers
 {
     public sealed class DateTimeParser : IObjectParser
     {
-        internal static readonly DateTimeParser Default = new DateTimeParser("yyyy-MM-dd HH:mm:ss", false);
+        internal static readonly DateTimeParser Default = new DateTimeParser(DefaultFormat, false);
         private const string DefaultFormat = "yyyy-MM-dd HH:mm:ss";
         private readonly string _format;
         private readonly bool _noUniversalConversion;
@@ -39,12 +39,10 @@ namespace Obmevia.Libraries.Serialization.Json.Parsers
         public object BuildObject(JsonValue v)
         {
             string s = Convert.ToString(v.DirectValue);
-            DateTime result;
             DateTimeStyles style = _noUniversalConversion
                 ? DateTimeStyles.AssumeLocal
                 : DateTimeStyles.AssumeUniversal;
-            result = DateTime.ParseExact(s, Format, null, style);
-            return result;
+            return DateTime.ParseExact(s, Format, null, style);
         }
 
         #endregion

@@ -17,9 +17,7 @@ namespace Obmevia.Libraries.Serialization.Json.Parsers
         public object BuildObject(JsonValue v)
         {
             string s = Convert.ToString(v.DirectValue);
-            TimeSpan result;
-            result = TimeSpan.ParseExact(s, "c", null);
-            return result;
+            return TimeSpan.ParseExact(s, "c", null);
         }
 
         #endregion
