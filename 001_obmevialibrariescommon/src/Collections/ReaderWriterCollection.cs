@@ -178,9 +178,9 @@ namespace Obmevia.Libraries.Common.Collections
             if (collection == null) throw new ArgumentNullException("collection");
             if (action == null) throw new ArgumentNullException("action");
 
-            using (var reader = collection.GetWriter())
+            using (var writer = collection.GetWriter())
             {
-                action(reader);
+                action(writer);
             }
         }
 
@@ -189,9 +189,9 @@ namespace Obmevia.Libraries.Common.Collections
             if (collection == null) throw new ArgumentNullException("collection");
             if (action == null) throw new ArgumentNullException("action");
 
-            using (var reader = collection.GetUpgradeable())
+            using (var upgradeable = collection.GetUpgradeable())
             {
-                action(reader);
+                action(upgradeable);
             }
         }
 
