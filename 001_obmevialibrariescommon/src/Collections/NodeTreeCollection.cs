@@ -96,10 +96,7 @@ namespace Obmevia.Libraries.Common.Collections
             if (_parent != null)
             {
                 item.Parent = _parent;
-                for (var i = index; i < _list.Count; i++)
-                {
-                    _list[i].Index = i;
-                }
+                IndexFrom(index);
             }
             else
             {
@@ -116,7 +113,15 @@ namespace Obmevia.Libraries.Common.Collections
             _list.RemoveAt(index);
             item.Parent = null;
             item.Index = -1;
-            for (var i = index; _parent != null && i < _list.Count; i++)
+            if (_parent != null)
+            {
+                IndexFrom(index);
+            }
+        }
+
+        private void IndexFrom(int index)
+        {
+            for (var i = index; i < _list.Count; i++)
             {
                 _list[i].Index = i;
             }
